@@ -65,6 +65,12 @@ public class Ball : MonoBehaviour {
         // Plays on every collision.
         sp.Play();
 
+        // The bottom wall takes the ball out of play.
+        if (coll.gameObject.tag == "DeadLine") {
+            DestroyObject(gameObject);
+            GameObject.Find("BallManager").GetComponent<BallManager>().DeadBall();
+        }
+
         float angle = Mathf.Abs(rigidbody2D.velocity.y);
         // A nearly flat path would bounce sideways forever, so a downward push is added.
         if (angle < 1f) {

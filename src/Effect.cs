@@ -19,6 +19,8 @@ public class Effect : MonoBehaviour {
 
         // Goes from startAlpha to 0 over countLimit seconds; Lerp clamps, so it stays at 0.
         alpha = Mathf.Lerp(startAlpha, 0.0f, count / countLimit);
-        
+        Color color = GetComponent<SpriteRenderer>().color;
+        color.a = alpha;
+        GetComponent<SpriteRenderer>().color = color;
 	}
 }

@@ -53,12 +53,16 @@ namespace Cross.WebService {
 
 
 	public class Service {
-		private const string UrlUser			= "http://203.0.113.10:8080/brickbusterweb/rest/user/register";
-		private const string UrlLogin			= "http://203.0.113.10:8080/brickbusterweb/rest/user/login";
-		private const string UrlName			= "http://203.0.113.10:8080/brickbusterweb/rest/user/updateUserName";
-		private const string UrlStageHis	= "http://203.0.113.10:8080/brickbusterhistoryweb/rest/history/addStageHistoryPlay";
-		private const string UrlStageCont	= "http://203.0.113.10:8080/brickbusterhistoryweb/rest/history/updateStageHistoryContinue";
-		private const string UrlUserDaily	= "http://203.0.113.10:8080/brickbusterhistoryweb/rest/history/updateUserDailyHistory";
+		/// <summary>
+		/// The server's address, read once from the setting CROSS_WEBSERVICE_ADDRESS.
+		/// </summary>
+		private static readonly string Address = Environment.GetEnvironmentVariable("CROSS_WEBSERVICE_ADDRESS") ?? "http://203.0.113.10:8080";
+		private static readonly string UrlUser			= Address + "/brickbusterweb/rest/user/register";
+		private static readonly string UrlLogin			= Address + "/brickbusterweb/rest/user/login";
+		private static readonly string UrlName			= Address + "/brickbusterweb/rest/user/updateUserName";
+		private static readonly string UrlStageHis	= Address + "/brickbusterhistoryweb/rest/history/addStageHistoryPlay";
+		private static readonly string UrlStageCont	= Address + "/brickbusterhistoryweb/rest/history/updateStageHistoryContinue";
+		private static readonly string UrlUserDaily	= Address + "/brickbusterhistoryweb/rest/history/updateUserDailyHistory";
 
 		public Service() {
 		}
