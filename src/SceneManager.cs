@@ -455,6 +455,9 @@ public class SceneManager : SingletonDontDestroy<SceneManager> {
 				GameObjectCustom.Destroy(Instance.sceneList[i].gameObject);
 			}
 			Instance.sceneList = new List<SceneBase>();
+			if (Instance.currentScene != null) {
+				Instance.sceneList.Add(Instance.currentScene);
+			}
 		}
         Instance.sceneHistory = new List<Scene>();
         if (Instance.currentScene != null) { 

@@ -156,7 +156,7 @@ namespace UnityEngine {
         internal bool live;
         internal bool started;
 
-        internal override bool IsAlive { get { return !destroyed && (go == null || !go.destroyed); } }
+        internal override bool IsAlive { get { return !destroyed && (ReferenceEquals(go, null) || !go.destroyed); } }
 
         public override string name { get { return go.name; } set { go.name = value; } }
         public GameObject gameObject { get { return go; } }
