@@ -127,7 +127,6 @@ namespace UnityEngine {
         private readonly Task task;
 
         public WWW(string url, WWWForm form) {
-            this.url = url;
             task = Post(url, form);
         }
 
@@ -148,7 +147,6 @@ namespace UnityEngine {
             }
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return task.IsCompleted; } }
         public string text { get; private set; }
         public string error { get; private set; }

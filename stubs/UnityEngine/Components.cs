@@ -6,11 +6,10 @@ namespace UnityEngine {
 
         public Vector2 velocity { get; set; }
         public bool isKinematic { get; set; }
-        public float mass { get; set; } = 1f;
 
-        // A force acts for one physics step, as Unity's default ForceMode2D.Force.
+        // A force acts on a mass of 1 for one physics step, as Unity's default ForceMode2D.Force.
         public void AddForce(Vector2 force) {
-            velocity = velocity + force * (FixedDeltaTime / mass);
+            velocity = velocity + force * FixedDeltaTime;
         }
     }
 

@@ -86,6 +86,9 @@ namespace UnityEngine {
         /// The contact that 2D physics reports when two colliders touch: trigger messages when either
         /// collider is a trigger, else collision messages, to both objects.
         public static void Contact(GameObject a, GameObject b) {
+            if (a == null || b == null) {
+                return;
+            }
             Collider2D ca = a.GetComponent<Collider2D>();
             Collider2D cb = b.GetComponent<Collider2D>();
             if ((ca != null && ca.isTrigger) || (cb != null && cb.isTrigger)) {

@@ -15,7 +15,6 @@ namespace UnityEngine {
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ")"; }
     }
 
     public struct Vector3 {
@@ -33,7 +32,6 @@ namespace UnityEngine {
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
-        public override string ToString() { return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ", " + z.ToString("F2") + ")"; }
     }
 
     // Keeps the Euler angles it was made from, normalised to 0..360 as Unity reports them.
@@ -84,9 +82,7 @@ namespace UnityEngine {
     }
 
     public static class Random {
-        private static System.Random random = new System.Random();
-
-        public static int seed { set { random = new System.Random(value); } }
+        private static readonly System.Random random = new System.Random();
 
         public static int Range(int min, int max) { return random.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
