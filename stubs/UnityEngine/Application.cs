@@ -18,12 +18,12 @@ namespace UnityEngine {
     }
 
     public static class Application {
-        private static string path = Path.Combine(AppContext.BaseDirectory, "persistent");
+        private static string path = Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "persistent")).FullName;
 
-        /// The host may point it elsewhere; the folder is made when it is set or first read.
+        /// The host may point it elsewhere; the folder is made when it is set.
         public static string persistentDataPath {
-            get { Directory.CreateDirectory(path); return path; }
-            set { path = value; }
+            get { return path; }
+            set { path = Directory.CreateDirectory(value).FullName; }
         }
 
         public static bool isPlaying { get { return true; } }
