@@ -55,7 +55,7 @@ public class BlockBase : MonoBehaviour {
 		foreach( ObjectRate tmp in System.Enum.GetValues( typeof( ObjectRate ) ))
 		{
 			//抽選.
-			if( num <= max && max <= num + (int)tmp ) return tmp;
+			if( num <= max && max < num + (int)tmp ) return tmp;
 			num += (int)tmp;
 		}
 		return ObjectRate.None;
