@@ -15,9 +15,10 @@ public class DatabaseTests {
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "save.bytes")));
         Assert.Equal(Sqlite3.SQLITE_OK, SQLiteManager.Execute("CREATE TABLE player(player_id INTEGER, name TEXT, power INTEGER);"));
         Assert.Equal(Sqlite3.SQLITE_OK, SQLiteManager.Execute("INSERT INTO player(player_id, name, power) VALUES (?, ?, ?);", 1, "O'Neil", 100));
+        Assert.Equal(Sqlite3.SQLITE_OK, SQLiteManager.Execute("INSERT INTO player(player_id, name, power) VALUES (?, ?, ?);", 2, null, 7));
         var rows = new List<string>();
-        Assert.True(SQLiteManager.Query("SELECT name, power FROM player;", (names, values) => rows.Add(string.Join(",", names) + "=" + string.Join(",", values))));
-        Assert.Equal(new[] { "name,power=O'Neil,100" }, rows);
+        Assert.True(SQLiteManager.Query("SELECT name, power FROM player ORDER BY player_id;", (names, values) => rows.Add(string.Join(",", names) + "=" + string.Join(",", values))));
+        Assert.Equal(new[] { "name,power=O'Neil,100", "name,power=7," }, rows);
     }
 
     [Fact]

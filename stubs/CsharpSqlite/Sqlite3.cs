@@ -1,14 +1,12 @@
 // Stand-in for C#-SQLite (Community.CsharpSqlite.Sqlite3): the members SQLiteManager calls, handing
 // on to Microsoft.Data.Sqlite.
-using System;
-using System.Globalization;
 using Microsoft.Data.Sqlite;
+using SQLitePCL;
 
 namespace Community.CsharpSqlite {
     public class Sqlite3 {
         public const int SQLITE_OK = 0;
         public const int SQLITE_ERROR = 1;
-        public const int SQLITE_ABORT = 4;
 
         public delegate int dxCallback(object pArg, long nArg, object azArgs, object azCols);
 
@@ -45,38 +43,14 @@ namespace Community.CsharpSqlite {
             return SQLITE_ERROR;
         }
 
-        /// Runs every statement of the text, calling back once a row; a non-zero answer stops it.
+        /// Runs every statement of the text through SQLite's own sqlite3_exec, calling back once a row; a
+        /// non-zero answer stops it. A parameter that nothing binds is NULL.
         public static int exec(sqlite3 db, string zSql, dxCallback xCallback, object pArg, ref string pzErrMsg) {
-            pzErrMsg = string.Empty;
-            try {
-                using (SqliteCommand command = db.connection.CreateCommand()) {
-                    command.CommandText = zSql;
-                    using (SqliteDataReader reader = command.ExecuteReader()) {
-                        do {
-                            while (reader.Read()) {
-                                if (xCallback == null) {
-                                    continue;
-                                }
-                                var names = new string[reader.FieldCount];
-                                var values = new string[reader.FieldCount];
-                                for (int i = 0; i < reader.FieldCount; i++) {
-                                    names[i] = reader.GetName(i);
-                                    values[i] = reader.IsDBNull(i) ? null : Convert.ToString(reader.GetValue(i), CultureInfo.InvariantCulture);
-                                }
-                                if (xCallback(pArg, values.Length, values, names) != SQLITE_OK) {
-                                    pzErrMsg = "query aborted";
-                                    return SQLITE_ABORT;
-                                }
-                            }
-                        } while (reader.NextResult());
-                    }
-                }
-            }
-            catch (SqliteException e) {
-                pzErrMsg = e.Message;
-                return e.SqliteErrorCode;
-            }
-            return SQLITE_OK;
+            int rc = raw.sqlite3_exec(db.connection.Handle, zSql,
+                xCallback == null ? null : (object user, string[] values, string[] names) => xCallback(pArg, values.Length, values, names),
+                null, out string errMsg);
+            pzErrMsg = errMsg ?? string.Empty;
+            return rc;
         }
     }
 }
