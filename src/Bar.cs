@@ -65,7 +65,7 @@ public class Bar : MonoBehaviour {
             ScaleXTarget = ScaleXBase;
         }
 
-        if (catchBall)
+        if (catchBall && gMan.GetState() == "none")
         {
             for (int i = 0; i < catchCollIdx; i++)
             {
@@ -284,7 +284,7 @@ public class Bar : MonoBehaviour {
                 float ballSpeed = bMan.GetBallSpeed();
                 coll.gameObject.rigidbody2D.velocity = new Vector2(ballSpeed * Mathf.Sin(number), ballSpeed * Mathf.Cos(number));
             }
-            else if (state == "Adsorption" && avoidCount >= 0.5f)
+            else if (state == "Adsorption" && avoidCount >= 0.5f && catchCollIdx < 10)
             {
                 float x1, y1;
                 x1 = this.transform.position.x;

@@ -93,7 +93,7 @@ public class BlockBase : MonoBehaviour {
 		if( coll.gameObject.tag == "Ball" || coll.gameObject.tag == "BulletPlayer" )	// ボールかプレイヤーの弾なら
 		{
 			life--;		// 耐久値を減らす
-			if( life <= 0 )	//  耐久値が0以下なら
+			if( life == 0 )	//  耐久値が0になったら
 			{
 				// Destroy is deferred to the end of the frame, so the steps below still run.
 				DestroyObject( gameObject );		// 消す
@@ -113,7 +113,7 @@ public class BlockBase : MonoBehaviour {
 		if( coll.gameObject.tag == "Ball" || coll.gameObject.tag == "BulletPlayer" )		// ボールかプレイヤーの弾なら
 		{
 			life--;		// 耐久値を減らす
-			if( life <= 0 )	// 耐久値が0以下なら
+			if( life == 0 )	// 耐久値が0になったら
 			{
 				DestroyObject( gameObject );		// 消す
 				gMan.DeleteBlockNum();			// 残ブロック数を減らす

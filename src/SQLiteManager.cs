@@ -134,8 +134,6 @@ public class SQLiteManager : Cross.Singleton<SQLiteManager>
             }
         }
 
-        editor = true;
-
         if (!editor)
         {
             // 初めて使用する時のみパスワードを作成
@@ -206,7 +204,7 @@ public class SQLiteManager : Cross.Singleton<SQLiteManager>
         if (Singleton<SQLiteManager>.Instance == null ||
             string.IsNullOrEmpty(sql) || Singleton<SQLiteManager>.Instance.sqlite3 == null)
         {
-            return Sqlite3.SQLITE_OK;
+            return Sqlite3.SQLITE_ERROR;
         }
 
         const char BIND_STRING = '?';
@@ -217,11 +215,6 @@ public class SQLiteManager : Cross.Singleton<SQLiteManager>
             int start = 0;
             for (int i = 0; i < obj.Length; i++)
             {
-                if (obj[i] == null)
-                {
-                    continue;
-                }
-
                 for (int j = start; j < sql.Length; j++)
                 {
                     if (sql[j] != BIND_STRING)
@@ -230,7 +223,11 @@ public class SQLiteManager : Cross.Singleton<SQLiteManager>
                     }
 
                     string value;
-                    if (obj[i] is int)
+                    if (obj[i] == null)
+                    {
+                        value = "NULL";
+                    }
+                    else if (obj[i] is int)
                     {
                         value = obj[i].ToString();
                     }

@@ -263,14 +263,18 @@ public class SceneManager : SingletonDontDestroy<SceneManager> {
 					break;
 				case SceneCache.CurrentDelete:
 					DestroySceneObject(Instance.currentScene);
-					Instance.sceneHistory.RemoveAt(Instance.sceneHistory.Count - 1);
+					if(Instance.sceneHistory.Count > 0) {
+						Instance.sceneHistory.RemoveAt(Instance.sceneHistory.Count - 1);
+					}
 					break;
 				case SceneCache.AllDelete:
 					sceneFinish();
 					Instance.sceneHistory = new List<Scene>();
 					break;
 				case SceneCache.CurrentHistoryDelete:
-					Instance.sceneHistory.RemoveAt(Instance.sceneHistory.Count - 1);
+					if(Instance.sceneHistory.Count > 0) {
+						Instance.sceneHistory.RemoveAt(Instance.sceneHistory.Count - 1);
+					}
 					break;
 				case SceneCache.AllHistoryDelete:
 					Instance.sceneHistory = new List<Scene>();

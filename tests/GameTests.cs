@@ -134,6 +134,8 @@ public class GameTests {
         GameObject first = Host.Piece(root, 0, 0);
         Engine.Contact(ball, first);
         Assert.True(first.GetComponent<AudioSource>().isPlaying);
+        // A second hit in the frame it breaks breaks nothing more.
+        Engine.Contact(ball, first);
         Host.Frames(1);
         Assert.True(first == null);
         Assert.Equal("SCORE:100", Host.Text("Score"));

@@ -125,6 +125,24 @@ public class SceneTests {
         Assert.Equal(game, SceneManager.ExistScene(Scene.Game));
     }
 
+    [Theory]
+    [InlineData(SceneCache.CurrentDelete)]
+    [InlineData(SceneCache.CurrentHistoryDelete)]
+    public void CurrentRulesChangeFromAFirstSceneWithNoHistory(SceneCache cache) {
+        Host.Reset();
+        Engine.RegisterLevel(Scene.Title.ToString(), () => Levels.Title());
+        Engine.Build(() => {
+            Levels.Manager();
+            new GameObject("Select").AddComponent<SelectScene>();
+        });
+        Host.Frames(1);
+        Assert.Equal("", History());
+        SceneManager.ChangeScene(cache, null, null, SceneEffect.None, SceneEffect.None, Scene.Title);
+        Host.Frames(3);
+        Assert.Equal(Scene.Title, SceneManager.CurrentScene);
+        Assert.Equal("Title", History());
+    }
+
     [Fact]
     public void SameSceneIsNotAddedTwiceAndBackNeedsTwoEntries() {
         StartTitle();
