@@ -47,7 +47,7 @@ public class FacebookTests {
     }
 
     [Fact]
-    public void ListenersNeedListedObjectsAndAThrowStopsTheRest() {
+    public void ListenersNeedListedObjectsAndAThrowDoesNotStopTheRest() {
         int calls = 0;
         FacebookLoginButton.CallbackAddRegister(result => { calls++; throw new InvalidOperationException(); });
         FacebookLoginButton.CallbackAddRegister(result => calls += 10);
@@ -56,7 +56,7 @@ public class FacebookTests {
         Assert.Equal(0, calls);
         FacebookManager.SetActive(false, null);
         Engine.Send(Button<FacebookLoginButton>(new GameObject("Listed")).gameObject, "OnClick");
-        Assert.Equal(1, calls);
+        Assert.Equal(11, calls);
     }
 
     [Fact]

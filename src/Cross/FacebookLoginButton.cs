@@ -61,14 +61,14 @@ namespace Cross {
 				}
 				
 				if (callbackList.Count > 0) {
-					// One exception stops the remaining callbacks and is swallowed.
-					try {
-						for (int i = 0, count = callbackList.Count; i < count; i++) {
+					// An exception in one callback is logged, and the remaining callbacks still run.
+					for (int i = 0, count = callbackList.Count; i < count; i++) {
+						try {
 							callbackList[i](result);
 						}
-					}
-					catch {
-
+						catch (Exception e) {
+							Debug.Log(e);
+						}
 					}
 				}
 			}
