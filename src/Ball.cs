@@ -71,16 +71,14 @@ public class Ball : MonoBehaviour {
             GameObject.Find("BallManager").GetComponent<BallManager>().DeadBall();
         }
 
-        float angle = Mathf.Abs(rigidbody2D.velocity.y);
         // A nearly flat path would bounce sideways forever, so a downward push is added.
-        if (angle < 1f) {
+        if (Mathf.Abs(rigidbody2D.velocity.y) < 1f) {
             rigidbody2D.AddForce(new Vector2(0f, speed * -25f));
         }
 
-        angle = Mathf.Abs(rigidbody2D.velocity.x);
         // A nearly vertical path gets a push toward x = 0 so it does not bounce straight up and
         // down.
-        if (angle < 1f) {
+        if (Mathf.Abs(rigidbody2D.velocity.x) < 1f) {
             if (transform.position.x < 0.0f) {
                 rigidbody2D.AddForce(new Vector2(speed * 25f, 0f));
             } else {

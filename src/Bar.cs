@@ -76,8 +76,8 @@ public class Bar : MonoBehaviour {
             if (!Input.GetMouseButtonUp(0) && state == "Adsorption" && catchCollIdx < 10) { }
             else
             {
-                Vector2 MousePos = (Vector2)Input.mousePosition;
-                Vector2 pos = (Vector2)Camera.main.ScreenToWorldPoint(MousePos);
+                Vector2 MousePos = Input.mousePosition;
+                Vector2 pos = Camera.main.ScreenToWorldPoint(MousePos);
                 if (pos.x > this.transform.position.x - 0.5f)
                 {
                     if (pos.x < this.transform.position.x + 0.5f)
@@ -115,8 +115,7 @@ public class Bar : MonoBehaviour {
             if (shotCount >= shotSpan)
             {
                 shotCount = 0;
-                GameObject temp = null;
-                temp = Instantiate(bullet, transform.position, Quaternion.Euler(0,0,90)) as GameObject;
+                GameObject temp = Instantiate(bullet, transform.position, Quaternion.Euler(0,0,90)) as GameObject;
                 temp.transform.parent = this.gameObject.transform.parent;
              }
         }
@@ -141,8 +140,8 @@ public class Bar : MonoBehaviour {
                 // paddle's 1 by 1 area.
                 if (bMan.GetBallNumDisp() <= 0)
                 {
-                    Vector2 MousePos = (Vector2)Input.mousePosition;
-                    Vector2 pos = (Vector2)Camera.main.ScreenToWorldPoint(MousePos);
+                    Vector2 MousePos = Input.mousePosition;
+                    Vector2 pos = Camera.main.ScreenToWorldPoint(MousePos);
                     if (pos.x > this.transform.position.x - 0.5f)
                     {
                         if (pos.x < this.transform.position.x + 0.5f)
@@ -178,8 +177,8 @@ public class Bar : MonoBehaviour {
             {
                 if (Input.GetMouseButton(0))
                 {
-                    Vector2 MousePos = (Vector2)Input.mousePosition;
-                    TouchPos = (Vector2)Camera.main.ScreenToWorldPoint(MousePos);
+                    Vector2 MousePos = Input.mousePosition;
+                    TouchPos = Camera.main.ScreenToWorldPoint(MousePos);
                     transform.position = new Vector3(TouchPos.x, transform.position.y, transform.position.z);
                 }
             }
@@ -275,23 +274,15 @@ public class Bar : MonoBehaviour {
         {
             if (state != "Adsorption")
             {
-                float number;
-                float x, y;
-                x = this.transform.position.x;
-                y = coll.gameObject.transform.position.x;
-                number = -x + y;
-                number *= 1.5f;
+                float angle = (coll.gameObject.transform.position.x - this.transform.position.x) * 1.5f;
                 float ballSpeed = bMan.GetBallSpeed();
-                coll.gameObject.rigidbody2D.velocity = new Vector2(ballSpeed * Mathf.Sin(number), ballSpeed * Mathf.Cos(number));
+                coll.gameObject.rigidbody2D.velocity = new Vector2(ballSpeed * Mathf.Sin(angle), ballSpeed * Mathf.Cos(angle));
             }
             else if (state == "Adsorption" && avoidCount >= 0.5f && catchCollIdx < 10)
             {
-                float x1, y1;
-                x1 = this.transform.position.x;
-                y1 = coll.gameObject.transform.position.x;
                 // The hit offset is kept so the held ball rides at that spot and launches at that
                 // angle.
-                posXBall[catchCollIdx] = -x1 + y1;
+                posXBall[catchCollIdx] = coll.gameObject.transform.position.x - this.transform.position.x;
                 coll.gameObject.rigidbody2D.isKinematic = true;
                 catchBall=true;
                 catchColl[catchCollIdx] = coll;
@@ -306,14 +297,9 @@ public class Bar : MonoBehaviour {
     {
         if (coll.gameObject.tag == "Ball")
         {
-            float number;
-            float x, y;
-            x = this.transform.position.x;
-            y = coll.gameObject.transform.position.x;
-            number = -x + y;
-            number *= 1.5f;
+            float angle = (coll.gameObject.transform.position.x - this.transform.position.x) * 1.5f;
             float ballSpeed = bMan.GetBallSpeed();
-            coll.gameObject.rigidbody2D.velocity = new Vector2(ballSpeed * Mathf.Sin(number), ballSpeed * Mathf.Cos(number));
+            coll.gameObject.rigidbody2D.velocity = new Vector2(ballSpeed * Mathf.Sin(angle), ballSpeed * Mathf.Cos(angle));
         }
     }
     public string GetState()
