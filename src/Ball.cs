@@ -6,19 +6,19 @@ public class Ball : MonoBehaviour {
 
     private GameManager gMan;
 
-    private Bar b;
+    private Bar bar;
 
     private float WarpCount = 0.0f;
 
     private bool PauseLast = false;
-    private Vector2 velcity = new Vector2(0.0f, 0.0f);
+    private Vector2 velocity = new Vector2(0.0f, 0.0f);
 
     private SoundPlayer sp;
 
     // Use this for initialization
     void Start () {
         gMan = GameObject.Find("GameManager").GetComponent<GameManager>();
-        b = GameObject.Find("Bar").GetComponent<Bar>();
+        bar = GameObject.Find("Bar").GetComponent<Bar>();
 
         float a = transform.rotation.eulerAngles.z;
 
@@ -34,12 +34,12 @@ public class Ball : MonoBehaviour {
         // PauseLast holds the previous frame's state.
         if (gMan.GetPause()) {
             if (!PauseLast) {
-                velcity = rigidbody2D.velocity;
+                velocity = rigidbody2D.velocity;
                 rigidbody2D.velocity = new Vector2(0.0f, 0.0f);
             }
         } else {
             if (PauseLast) {
-                rigidbody2D.velocity = velcity;
+                rigidbody2D.velocity = velocity;
             }
         }
         PauseLast = gMan.GetPause();
@@ -53,7 +53,7 @@ public class Ball : MonoBehaviour {
         }
 
         
-        if (b.GetState() == "Penetration") {
+        if (bar.GetState() == "Penetration") {
             GetComponent<SpriteRenderer>().color = new Color(1f, 0.65f, 0.65f,1);
         } else {
             GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, 1);
