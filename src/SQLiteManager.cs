@@ -201,8 +201,8 @@ public class SQLiteManager : Cross.Singleton<SQLiteManager>
     /// </summary>
     public static int Execute(string sql, params object[] obj)
     {
-        if (Singleton<SQLiteManager>.Instance == null ||
-            string.IsNullOrEmpty(sql) || Singleton<SQLiteManager>.Instance.sqlite3 == null)
+        if (Instance == null ||
+            string.IsNullOrEmpty(sql) || Instance.sqlite3 == null)
         {
             return Sqlite3.SQLITE_ERROR;
         }
@@ -245,7 +245,7 @@ public class SQLiteManager : Cross.Singleton<SQLiteManager>
         }
 
         string errmsg = string.Empty;
-        int ret = Sqlite3.exec(Singleton<SQLiteManager>.Instance.sqlite3, sql, null, null, ref errmsg);
+        int ret = Sqlite3.exec(Instance.sqlite3, sql, null, null, ref errmsg);
         if (!string.IsNullOrEmpty(errmsg))
         {
             Debug.Log(errmsg);
@@ -259,23 +259,23 @@ public class SQLiteManager : Cross.Singleton<SQLiteManager>
     ///
     public static bool Query(string sql, Action<string[], string[]> register)
     {
-        if (Singleton<SQLiteManager>.Instance == null ||
+        if (Instance == null ||
             string.IsNullOrEmpty(sql) || register == null)
         {
             return false;
         }
 
-        if (Singleton<SQLiteManager>.Instance.sqlite3 == null)
+        if (Instance.sqlite3 == null)
         {
             return false;
         }
 
-        Singleton<SQLiteManager>.Instance.register = register;
+        Instance.register = register;
 
         string errmsg = string.Empty;
 
-        int ret = Sqlite3.exec(Singleton<SQLiteManager>.Instance.sqlite3, sql,
-                                                             Singleton<SQLiteManager>.Instance.QueryCallback, null, ref errmsg);
+        int ret = Sqlite3.exec(Instance.sqlite3, sql,
+                                                             Instance.QueryCallback, null, ref errmsg);
 
         if (!string.IsNullOrEmpty(errmsg))
         {
